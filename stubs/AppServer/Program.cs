@@ -118,7 +118,7 @@ namespace AppServerStandIn
 
         public void BuscarPathProgramaArreglo(object[] pArrPrograma, string pStParams, string pStTipUsua, string pStCodUsua, out object[] pDataOUT)
         {
-            pDataOUT = Answer("BuscarPathProgramaArreglo", pArrPrograma, pStParams, pStTipUsua, pStCodUsua);
+            pDataOUT = Answer("BuscarPathProgramaArreglo", pArrPrograma.Concat(new object[] { pStParams, pStTipUsua, pStCodUsua }).ToArray());
             Require(Convert.ToString(pArrPrograma.FirstOrDefault()), "program code");
         }
 

@@ -52,6 +52,7 @@ namespace AppServerBridge.Tests
             Assert.Equal(new object[] { "ana" }, data);
             Assert.Equal("", error);
         }
+
         [Fact]
         public void ProviderReadsReachTheServerAndBringBackItsAnswers()
         {

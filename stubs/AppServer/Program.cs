@@ -55,6 +55,11 @@ namespace AppServerStandIn
             return new object[] { user, company }.Concat(received).ToArray();
         }
 
+        private static string First(object[] items)
+        {
+            return Convert.ToString(items.FirstOrDefault());
+        }
+
         private static void Require(string key, string what)
         {
             if (string.IsNullOrEmpty(key))
@@ -66,7 +71,7 @@ namespace AppServerStandIn
         public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
             Log("ProgramLogin", pDataIN);
-            string name = Convert.ToString(pDataIN.FirstOrDefault());
+            string name = First(pDataIN);
             if (name == "")
             {
                 pDataOUT = new object[0];
@@ -82,7 +87,7 @@ namespace AppServerStandIn
         public void AsignaEmpresa(object[] pDataIN)
         {
             Answer("AsignaEmpresa", pDataIN);
-            company = Convert.ToString(pDataIN.FirstOrDefault());
+            company = First(pDataIN);
         }
 
         public DateTime BuscarFechaServidor()
@@ -100,7 +105,7 @@ namespace AppServerStandIn
         public int EjecutarSQL(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
             pDataOUT = Answer("EjecutarSQL", pDataIN);
-            if (Convert.ToString(pDataIN.FirstOrDefault()) == "")
+            if (First(pDataIN) == "")
             {
                 pDataOUT = new object[0];
                 pStError = "Empty SQL text";
@@ -119,13 +124,13 @@ namespace AppServerStandIn
         public void BuscarPathProgramaArreglo(object[] pArrPrograma, string pStParams, string pStTipUsua, string pStCodUsua, out object[] pDataOUT)
         {
             pDataOUT = Answer("BuscarPathProgramaArreglo", pArrPrograma.Concat(new object[] { pStParams, pStTipUsua, pStCodUsua }).ToArray());
-            Require(Convert.ToString(pArrPrograma.FirstOrDefault()), "program code");
+            Require(First(pArrPrograma), "program code");
         }
 
         public int GenerarRMT(object[] pDataIN)
         {
             Answer("GenerarRMT", pDataIN);
-            Require(Convert.ToString(pDataIN.FirstOrDefault()), "program code");
+            Require(First(pDataIN), "program code");
             return pDataIN.Length;
         }
 

@@ -491,6 +491,7 @@ namespace AppServerBridge
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            (com as IClientChannel)?.Abort();
             com = new KactusDiscovery.ServiceWrapper<IAppServerService>(valueA, valueB).Channel;
         }
 
@@ -505,7 +506,18 @@ namespace AppServerBridge
                     channel.Abort();
                     return;
                 }
-                channel.Close();
+                try
+                {
+                    channel.Close();
+                }
+                catch (CommunicationException)
+                {
+                    channel.Abort();
+                }
+                catch (TimeoutException)
+                {
+                    channel.Abort();
+                }
             }
         }
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using AppServerStandIn;
@@ -156,9 +157,11 @@ namespace AppServerBridge.Tests
         public void LostSessionReconnectsAndReplaysTheLogin()
         {
             Login();
+            var lostChannel = (ICommunicationObject)typeof(AppServerComAdapter).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(adapter);
             RestartHost();
             Assert.Equal(1, adapter.EjecutarSQL(new object[] { "SELECT 1" }, out object data, out _));
             Assert.Equal(new object[] { "ana", "", "SELECT 1" }, data);
+            Assert.Equal(CommunicationState.Closed, lostChannel.State);
             RestartHost();
             object parameters = "x", owner = "o";
             Assert.Equal("ana||P|0|0|C|[x]|o", adapter.AS_GetRecords("P", 0, out _, 0, "C", ref parameters, ref owner));

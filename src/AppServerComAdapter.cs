@@ -15,7 +15,7 @@ namespace AppServerBridge
     [ProgId("KNmEmpgtBD.KNmEmpgt")]
     public class AppServerComAdapter : IAppServerComAdapter, Midas.IAppServer, IDisposable
     {
-        private IAppServerService com;
+        private IAppServerService service;
         /// <summary>
         /// This holds the last login input. InicializaServer replays it after a reconnect, so it
         /// must be set before any retrying call can succeed.
@@ -45,7 +45,7 @@ namespace AppServerBridge
         {
             try
             {
-                object result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                object result = service.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 // A null result becomes DBNull, so the COM caller receives a Null variant instead
                 // of an empty one.
                 return result ?? DBNull.Value;
@@ -57,13 +57,13 @@ namespace AppServerBridge
             catch (CommunicationException)
             {
                 InicializaServer();
-                object result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                object result = service.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 return result ?? DBNull.Value;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                object result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                object result = service.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 return result ?? DBNull.Value;
             }
             catch (Exception ex)
@@ -90,7 +90,7 @@ namespace AppServerBridge
 
             try
             {
-                object result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref paramArray, ref OwnerData);
+                object result = service.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref paramArray, ref OwnerData);
                 // Params is reset to an empty string after the call, so any changes the service
                 // makes to paramArray never reach the caller.
                 Params = "";
@@ -103,14 +103,14 @@ namespace AppServerBridge
             catch (CommunicationException)
             {
                 InicializaServer();
-                object result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref paramArray, ref OwnerData);
+                object result = service.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref paramArray, ref OwnerData);
                 Params = "";
                 return result;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                object result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref paramArray, ref OwnerData);
+                object result = service.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref paramArray, ref OwnerData);
                 Params = "";
                 return result;
             }
@@ -128,7 +128,7 @@ namespace AppServerBridge
 
             try
             {
-                return com.AS_DataRequest(ProviderName, data);
+                return service.AS_DataRequest(ProviderName, data);
             }
             catch (FaultException ex)
             {
@@ -137,7 +137,7 @@ namespace AppServerBridge
             catch (CommunicationException)
             {
                 InicializaServer();
-                return com.AS_DataRequest(ProviderName, data);
+                return service.AS_DataRequest(ProviderName, data);
             }
             catch (TimeoutException ex)
             {
@@ -153,7 +153,7 @@ namespace AppServerBridge
         {
             try
             {
-                return com.AS_GetProviderNames();
+                return service.AS_GetProviderNames();
             }
             catch (FaultException ex)
             {
@@ -162,7 +162,7 @@ namespace AppServerBridge
             catch (CommunicationException)
             {
                 InicializaServer();
-                return com.AS_GetProviderNames();
+                return service.AS_GetProviderNames();
             }
             catch (TimeoutException ex)
             {
@@ -178,7 +178,7 @@ namespace AppServerBridge
         {
             try
             {
-                return com.AS_GetParams(ProviderName, ref OwnerData);
+                return service.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (FaultException ex)
             {
@@ -187,7 +187,7 @@ namespace AppServerBridge
             catch (CommunicationException)
             {
                 InicializaServer();
-                return com.AS_GetParams(ProviderName, ref OwnerData);
+                return service.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (TimeoutException ex)
             {
@@ -203,7 +203,7 @@ namespace AppServerBridge
         {
             try
             {
-                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+                return service.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (FaultException ex)
             {
@@ -212,7 +212,7 @@ namespace AppServerBridge
             catch (CommunicationException)
             {
                 InicializaServer();
-                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+                return service.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (TimeoutException ex)
             {
@@ -228,7 +228,7 @@ namespace AppServerBridge
         {
             try
             {
-                com.AS_Execute(ProviderName, CommandText, ref Params, ref OwnerData);
+                service.AS_Execute(ProviderName, CommandText, ref Params, ref OwnerData);
             }
             catch (FaultException ex)
             {
@@ -256,7 +256,7 @@ namespace AppServerBridge
                 // later reconnect will replay.
                 g_data_in = p_data_in;
                 object[] dataOut;
-                int result = com.ProgramLogin((object[])p_data_in, out dataOut, out p_txtError);
+                int result = service.ProgramLogin((object[])p_data_in, out dataOut, out p_txtError);
                 p_data_out = dataOut;
                 return result;
             }
@@ -291,7 +291,7 @@ namespace AppServerBridge
             try
             {
                 object[] dataOut;
-                int result = com.Generic(dataIn, out dataOut);
+                int result = service.Generic(dataIn, out dataOut);
                 pDataOUT = dataOut;
                 return result;
             }
@@ -317,7 +317,7 @@ namespace AppServerBridge
         {
             try
             {
-                return com.BuscarFechaServidor();
+                return service.BuscarFechaServidor();
             }
             catch (FaultException ex)
             {
@@ -341,7 +341,7 @@ namespace AppServerBridge
         {
             try
             {
-                com.ActualizarSalidas(pStCodProg);
+                service.ActualizarSalidas(pStCodProg);
             }
             catch (FaultException ex)
             {
@@ -366,7 +366,7 @@ namespace AppServerBridge
             try
             {
                 object[] dataOut;
-                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out dataOut);
+                service.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out dataOut);
                 pDataOUT = dataOut;
             }
             catch (FaultException ex)
@@ -391,7 +391,7 @@ namespace AppServerBridge
         {
             try
             {
-                return com.GenerarRMT((object[])pDataIN);
+                return service.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -415,7 +415,7 @@ namespace AppServerBridge
         {
             try
             {
-                com.AsignaEmpresa((object[])pDataIN);
+                service.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -441,7 +441,7 @@ namespace AppServerBridge
             int result;
             try
             {
-                result = com.EjecutarSQL((object[])pDataIN, out dataOut, out pStError);
+                result = service.EjecutarSQL((object[])pDataIN, out dataOut, out pStError);
                 pDataOUT = dataOut;
                 return result;
             }
@@ -452,14 +452,14 @@ namespace AppServerBridge
             catch (CommunicationException)
             {
                 InicializaServer();
-                result = com.EjecutarSQL((object[])pDataIN, out dataOut, out pStError);
+                result = service.EjecutarSQL((object[])pDataIN, out dataOut, out pStError);
                 pDataOUT = dataOut;
                 return result;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                result = com.EjecutarSQL((object[])pDataIN, out dataOut, out pStError);
+                result = service.EjecutarSQL((object[])pDataIN, out dataOut, out pStError);
                 pDataOUT = dataOut;
                 return result;
             }
@@ -485,21 +485,21 @@ namespace AppServerBridge
 
         /// <summary>
         /// This replaces the channel and records the values for later reconnects. A call made
-        /// before this method leaves com null.
+        /// before this method leaves service null.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            (com as IClientChannel)?.Abort();
-            com = new KactusDiscovery.ServiceWrapper<IAppServerService>(valueA, valueB).Channel;
+            (service as IClientChannel)?.Abort();
+            service = new KactusDiscovery.ServiceWrapper<IAppServerService>(valueA, valueB).Channel;
         }
 
         public void Dispose()
         {
-            if (com != null)
+            if (service != null)
             {
-                IClientChannel channel = (IClientChannel)com;
+                IClientChannel channel = (IClientChannel)service;
                 // Close on a faulted WCF channel throws, so a faulted channel is aborted instead.
                 if (channel.State == CommunicationState.Faulted)
                 {

@@ -157,7 +157,7 @@ namespace AppServerBridge.Tests
         public void LostSessionReconnectsAndReplaysTheLogin()
         {
             Login();
-            var lostChannel = (ICommunicationObject)typeof(AppServerComAdapter).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(adapter);
+            var lostChannel = (ICommunicationObject)typeof(AppServerComAdapter).GetField("service", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(adapter);
             RestartHost();
             Assert.Equal(1, adapter.EjecutarSQL(new object[] { "SELECT 1" }, out object data, out _));
             Assert.Equal(new object[] { "ana", "", "SELECT 1" }, data);

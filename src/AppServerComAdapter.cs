@@ -27,8 +27,8 @@ namespace AppServerBridge
         /// These keep the last values given to Set_Appserver, so a reconnect can rebuild the
         /// channel without the caller.
         /// </summary>
-        private string g_valueA;
-        private string g_valueB;
+        private string g_serverAddress;
+        private string g_serviceName;
 
         private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
@@ -476,7 +476,7 @@ namespace AppServerBridge
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_serverAddress, g_serviceName);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
@@ -489,8 +489,8 @@ namespace AppServerBridge
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_serverAddress = valueA;
+            g_serviceName = valueB;
             (service as IClientChannel)?.Abort();
             service = new KactusDiscovery.ServiceWrapper<IAppServerService>(valueA, valueB).Channel;
         }

@@ -3,14 +3,14 @@ using System.ServiceModel;
 namespace KactusDiscovery
 {
     /// <summary>
-    /// Opens a session-carrying WCF client channel to the service valueB on the server valueA
-    /// (host:port), at net.tcp://{valueA}/{valueB}.
+    /// Opens a session-carrying WCF client channel to a service on a server (host:port), at
+    /// net.tcp://{serverAddress}/{serviceName}.
     /// </summary>
     public class ServiceWrapper<T>
     {
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string serverAddress, string serviceName)
         {
-            var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://" + valueA + "/" + valueB));
+            var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://" + serverAddress + "/" + serviceName));
             Channel = factory.CreateChannel();
         }
 
